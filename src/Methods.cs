@@ -1,0 +1,4 @@
+public class Methods {
+
+    public static bool isPausedVar;
+}
