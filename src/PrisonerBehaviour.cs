@@ -583,8 +583,8 @@ public class PrisonerBehaviour : MonoBehaviour {
     }
 
     /// <summary>
-    /// Faces the victim if there is one. Otherwise it faces along a point's forward direction,
-    /// using PanicPoint once panic is set.
+    /// Faces the victim if there is one. Otherwise it faces along the forward direction of the point
+    /// just arrived at (NextPoint), using PanicPoint once panic is set.
     /// </summary>
     IEnumerator LookForward() {
         
@@ -606,7 +606,7 @@ public class PrisonerBehaviour : MonoBehaviour {
         else {
             Quaternion targetRotation;
 		    if(!panic)
-		        targetRotation = Quaternion.LookRotation(TargetPoints[index-1].transform.forward);
+		        targetRotation = Quaternion.LookRotation(NextPoint.transform.forward);
 		    else
 		        targetRotation = Quaternion.LookRotation(PanicPoint.transform.forward);
 		    
@@ -615,7 +615,7 @@ public class PrisonerBehaviour : MonoBehaviour {
             while(Constants.AngleDiff(transform.rotation.eulerAngles.y, targetRotation.eulerAngles.y) > rotThreshold)
             {
 		        if(!panic)
-		            targetRotation = Quaternion.LookRotation(TargetPoints[index-1].transform.forward);
+		            targetRotation = Quaternion.LookRotation(NextPoint.transform.forward);
 		        else
 		            targetRotation = Quaternion.LookRotation(PanicPoint.transform.forward);
                 counter = 0;
