@@ -48,7 +48,7 @@ namespace UnityEngine
 
     public struct Quaternion
     {
-        public float x, y, z, w;
+        readonly float x, y, z, w;
 
         Quaternion(N.Quaternion q) { x = q.X; y = q.Y; z = q.Z; w = q.W; }
 
