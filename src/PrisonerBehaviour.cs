@@ -66,6 +66,7 @@ public class PrisonerBehaviour : MonoBehaviour {
     /// </summary>
     IEnumerator Start () {
         
+        Radial = 375f * Screen.width / 800f;
         _enemyScript = GetComponent<EnemyScript>();
         playerScript = FindObjectOfType<PlayerScript>();
 		if(MuzzleFlash != null)
@@ -464,6 +465,7 @@ public class PrisonerBehaviour : MonoBehaviour {
     {
         animator.SetInteger("State", 27);
         isShooting = true;
+        StopCoroutine("fire");
         StartCoroutine("fire");
         StartCoroutine("LookAtTarget");
     }
@@ -638,7 +640,7 @@ public class PrisonerBehaviour : MonoBehaviour {
             Quaternion targetRotation = Quaternion.LookRotation(transform.position - enemyTarget.transform.position);
             
 		    float rotThreshold = 1f;
-            while(Constants.AngleDiff(transform.rotation.eulerAngles.y, targetRotation.eulerAngles.y) > rotThreshold)
+            while(Constants.AngleDiff(enemyTarget.transform.rotation.eulerAngles.y, targetRotation.eulerAngles.y) > rotThreshold)
             {
                 
                 targetRotation = Quaternion.LookRotation(transform.position - enemyTarget.transform.position);
@@ -701,9 +703,9 @@ public class PrisonerBehaviour : MonoBehaviour {
 	
 	/// <summary>
 	/// Arrow ring size scales with screen width: 375 at 800 px, 750 at 1600 px. It is evaluated
-	/// once, when the field is initialised.
+	/// once, in Start, as Unity refuses Screen in a field initialiser.
 	/// </summary>
-	float Radial = 375f * Screen.width / 800f;
+	float Radial;
 	EnemyScript _Enemy;
 
 	void OnGUI() 

@@ -91,7 +91,18 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width = 800, height = 600;
+        public static int height = 600;
+
+        /// <summary>As in Unity, a script may not read it while it is constructed (its field initialisers).</summary>
+        public static int width
+        {
+            get
+            {
+                if (Engine.constructing)
+                    throw new InvalidOperationException("Screen.width is read while a script is constructed; read it in Start");
+                return 800;
+            }
+        }
     }
 
     public static class Time

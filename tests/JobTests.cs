@@ -125,6 +125,24 @@ public class JobTests {
     }
 
     [Fact]
+    public void HitFromFrontTurnsTheEnemyTargetThenTheStayTimeRuns()
+    {
+        GameObject route = new GameObject("Route");
+        Program.AddPoint(route, new Vector3(10, 0, 0), Point.Transition.STAND, Point.Anim.HITFROMFRONT, 2);
+        Program.AddPoint(route, new Vector3(60, 0, 0), Point.Transition.STAND, Point.Anim.DOTHING, 100);
+        PrisonerBehaviour victim = Standing("Victim", new Vector3(10, 0, 10), n => { });
+        PrisonerBehaviour guard = Program.AddNpc("Guard", Vector3.zero, route, n => {
+            n.enemyTarget = victim.transform;
+            n.AttackAfterTime = 1000;
+        });
+
+        for (int frame = 0; frame < 300 && State(guard) != 21; frame++)
+            Engine.RunFrame(1f / 30);
+        Run(8);
+        Assert.Equal(2, State(guard));
+    }
+
+    [Fact]
     public void PlayerFireSendsTheShooterToShootAndThePanickerToItsPanicPoint()
     {
         Point shootPoint = Program.AddPoint(null, new Vector3(0, 0, 20), Point.Transition.RUN, Point.Anim.DOTHING, 100);
@@ -174,7 +192,8 @@ public class JobTests {
         player.GetComponent<MouseLook>().TriggerPanic();
         Assert.Equal(28, State(vehicle));
         Assert.Equal(90, player.playerCurrentHealth);
-        Run(2);
+        Run(2.5f);
+        Assert.Equal(80, player.playerCurrentHealth);
         Assert.True(YawOff(vehicle.transform, player.transform.position) < 1);
         Assert.Equal(0, Vector3.Distance(vehicle.transform.position, Vector3.zero));
     }
