@@ -168,7 +168,6 @@ public class PrisonerBehaviour : MonoBehaviour {
         {
             counter = 0;
             currentTarget = enemyTarget;
-            float enemyTargetDist = Vector3.Distance(transform.position, currentTarget.position);
             // Beyond distThreshold (5 units) the attacker chases. The scared flag freezes the
             // victim only once.
             if(Vector3.Distance(transform.position, currentTarget.position) > distThreshold) 
@@ -667,7 +666,7 @@ public class PrisonerBehaviour : MonoBehaviour {
             index = TargetPoints.Length-1;
             TargetPoints[index] = ShootPoint;
 		}
-		else if(PanicPoint != null && ExecutedOnce == false && PanicPoint != null)
+		else if(PanicPoint != null && ExecutedOnce == false)
 		{
             Debug.Log("Panic");
             panic = true;
