@@ -19,7 +19,7 @@ public class bloodSpillScript : MonoBehaviour {
     {
         // Reparented to the grandparent so the decal no longer follows this object's parent.
         bloodSpill.transform.parent = transform.parent.parent;
-        bloodSpill.transform.position = new Vector3(ObjectTrans.position.x, ObjectTrans.position.y, ObjectTrans.position.z);
+        bloodSpill.transform.position = ObjectTrans.position;
         bloodSpill.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
         // The decal is laid flat, then each axis grows to a random 0.4 to 0.8 over 3 to 6 s.
         bloodSpill.GetComponent<tk2dSprite>().scale = new Vector3(0.02f, 0.02f, 0.02f);
